@@ -56,7 +56,7 @@ namespace ZaldeTia
 		/// <summary>
 		/// Title will be a bubble in the top middle of the panel
 		/// </summary>
-		TopBubble,
+		TopBar,
 
 		/// <summary>
 		/// Title will be a bar placed at the bottom of the panel
@@ -96,7 +96,40 @@ namespace ZaldeTia
 		/// <summary>
 		/// No particular 3D effect
 		/// </summary>
-		Normal
+		Normal,
+		/// <summary>
+		/// Casts a shadow below and to the right
+		/// </summary>
+		DropShadow
+	}
+	#endregion
+
+	#region ButtonState
+	/// <summary>
+	/// Look of a button-like part of a control
+	/// </summary>
+	public enum ButtonState
+	{
+		/// <summary>
+		/// Neither hovered nor pressed
+		/// </summary>
+		Normal,
+		/// <summary>
+		/// The pointer is over it
+		/// </summary>
+		Selected,
+		/// <summary>
+		/// The left button is held down on it
+		/// </summary>
+		Pressed,
+		/// <summary>
+		/// Toggled on
+		/// </summary>
+		Checked,
+		/// <summary>
+		/// Toggled on, with the pointer over it
+		/// </summary>
+		CheckedSelected
 	}
 	#endregion
 

@@ -379,7 +379,7 @@ namespace ZaldeTia
         /// Returns the same instance when there is nothing to change; otherwise a new Font on each
         /// call.
         /// </summary>
-        Font mergeFontStyles(Font coreFont, FontStyle? newStyles)
+        Font mergeFontStyles(Font coreFont, System.Drawing.FontStyle? newStyles)
         {
             if (!newStyles.HasValue || coreFont.Style == newStyles.Value)
                 return coreFont;
@@ -2747,7 +2747,7 @@ namespace ZaldeTia
             String _text = "";
             Boolean _checked = false;
             Object _tag = null;
-            FontStyle? _fontStyle = null;
+            System.Drawing.FontStyle? _fontStyle = null;
             Color? _color = null;
 
             public RowItem() { }
@@ -2799,7 +2799,7 @@ namespace ZaldeTia
             /// <summary>
             /// Null means the control font's own style.
             /// </summary>
-            public FontStyle? FontStyle
+            public System.Drawing.FontStyle? FontStyle
             {
                 get
                 {

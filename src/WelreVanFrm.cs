@@ -106,7 +106,7 @@ namespace ZaldeTia
 			this.pnlContainer.GroupTitleColorSelected = System.Drawing.Color.FromArgb(((System.Byte)(255)), ((System.Byte)(214)), ((System.Byte)(69)));
 			this.pnlContainer.GroupTitleCornerRadius = 3;
 			this.pnlContainer.GroupTitleDisplayGloss = true;
-			this.pnlContainer.GroupTitleDisplayType = ZaldeTia.GroupTitleType.TopBubble;
+			this.pnlContainer.GroupTitleDisplayType = ZaldeTia.GroupTitleType.TopBar;
 			this.pnlContainer.GroupTitleDropShadow = System.Drawing.Color.FromArgb(((System.Byte)(75)), ((System.Byte)(21)), ((System.Byte)(66)), ((System.Byte)(139)));
 			this.pnlContainer.GroupTitleDropShadowDepth = 5;
 			this.pnlContainer.GroupTitleHighlightOnHover = false;
