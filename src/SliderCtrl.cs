@@ -394,6 +394,7 @@ namespace ZaldeTia {
                 // Passing the raw pointer lets calculateThumb clamp it and recompute the value,
                 // since the thumb is pressed.
                 this.calculateThumb(e.Location);
+                this._previousMousePoint = e.Location;
                 this.Invalidate();
             } 
 
