@@ -210,7 +210,9 @@ namespace ZaldeTia
 		public static GraphicsPath RoundRectangleDropShadow(Rectangle r, int radius, Corners corners, int shadowDepth, ShadowCorner shadowCorner, bool diffuse)
 		{
 			GraphicsPath gp = new GraphicsPath();
-			int diameter = radius * 2;
+			// AddArc refuses an empty rectangle, so a radius of 0 (square corners) takes the
+			// smallest arc instead.
+			int diameter = Math.Max(radius * 2, 1);
 
 			if (shadowCorner == ShadowCorner.SouthEast)
 			{
