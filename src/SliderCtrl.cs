@@ -225,6 +225,10 @@ namespace ZaldeTia {
             // The drawing layout assumes a height of 13: the thumb spans y 1..12 and the track
             // spans y 5..10.
             this.Size = new Size(this.Size.Width, 13);
+            // Mono's Windows Forms applies the limits stored in the base class rather than the
+            // overrides below, so they are stored there too.
+            this.MinimumSize = this.MinimumSize;
+            this.MaximumSize = this.MaximumSize;
             this.SetStyle(ControlStyles.ResizeRedraw, true);
             this.SetStyle(ControlStyles.AllPaintingInWmPaint, true);
             this.SetStyle(ControlStyles.UserPaint, true);
