@@ -11,9 +11,18 @@ namespace ZaldeTia.Tests
 {
 	public class WelreVanFrmTests
 	{
-		static WelreVanFrm Show()
+		// At the screen's corner, so that every point of the window can take the pointer.
+		static WelreVanFrm New()
 		{
 			WelreVanFrm form = new WelreVanFrm();
+			form.StartPosition = FormStartPosition.Manual;
+			form.Location = Point.Empty;
+			return form;
+		}
+
+		static WelreVanFrm Show()
+		{
+			WelreVanFrm form = New();
 			form.Show();
 			Application.DoEvents();
 			return form;
@@ -111,7 +120,7 @@ namespace ZaldeTia.Tests
 		[Fact]
 		public void ControlBoxMaximizesRestoresMinimizesAndCloses()
 		{
-			WelreVanFrm f = new WelreVanFrm();
+			WelreVanFrm f = New();
 			Click(f, f.Width - 26, 10);
 			Assert.Equal(FormWindowState.Maximized, f.WindowState);
 			Click(f, f.Width - 26, 10);
@@ -128,7 +137,7 @@ namespace ZaldeTia.Tests
 		[Fact]
 		public void DoubleClickOnTitleTogglesMaximize()
 		{
-			using (WelreVanFrm f = new WelreVanFrm())
+			using (WelreVanFrm f = New())
 			{
 				Move(f, 100, 10);
 				Ui.Call(f, "WelreVanFrm_DoubleClick", f, EventArgs.Empty);
