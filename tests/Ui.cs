@@ -70,19 +70,6 @@ namespace ZaldeTia.Tests
 		}
 
 		/// <summary>
-		/// Lets the X server answer, for at most two seconds.
-		/// </summary>
-		public static bool Until(Func<bool> done)
-		{
-			for (int i = 0; i < 100 && !done(); i++)
-			{
-				Application.DoEvents();
-				Thread.Sleep(20);
-			}
-			return done();
-		}
-
-		/// <summary>
 		/// Presses or releases a real key on the form, such as "keydown ctrl", so that the modifier
 		/// keys the controls read are really held.
 		/// </summary>
@@ -90,7 +77,12 @@ namespace ZaldeTia.Tests
 		{
 			Process.Start("xdotool", "windowfocus " + form.Handle).WaitForExit();
 			Process.Start("xdotool", action).WaitForExit();
-			Until(() => Control.ModifierKeys == modifiers);
+			// Lets the X server answer, for at most two seconds.
+			for (int i = 0; i < 100 && Control.ModifierKeys != modifiers; i++)
+			{
+				Application.DoEvents();
+				Thread.Sleep(20);
+			}
 		}
 
 		public static bool Dark(Color c)
