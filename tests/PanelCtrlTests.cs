@@ -152,7 +152,7 @@ namespace ZaldeTia.Tests
 		}
 
 		[Fact]
-		public void GroupTitleColorsReadBackUnchanged()
+		public void GroupTitleColorsReadBackUnchangedAndShadeByTheirOffsets()
 		{
 			PanelCtrl p = Panel();
 			Color[] colors = { Color.FromArgb(151, 184, 198), Color.FromArgb(247, 100, 0), Color.FromArgb(224, 228, 232), Color.FromArgb(12, 200, 90, 7) };
@@ -163,6 +163,14 @@ namespace ZaldeTia.Tests
 				Assert.Equal(new[] { c, c, c, c, c, c }, new[] { p.GroupTitleColorNormal, p.GroupTitleColorSelected, p.GroupTitleColorPressed,
 					p.GroupTitleColorDisabled, p.GroupTitleColorChecked, p.GroupTitleColorCheckedSelected });
 			}
+
+			p.GroupTitleColorSelected = Color.FromArgb(255, 0, 10);
+			Assert.InRange(Ui.Get<Color>(p, "_buttonSelectedGlossyNorth").GetBrightness(), 0.8f, 0.82f);
+			Assert.InRange(Ui.Get<Color>(p, "_buttonSelectedBorderOut").GetBrightness(), 0.18f, 0.2f);
+			Color center = Ui.Get<Color>(p, "_buttonSelectedBgCenter");
+			Assert.True(center.G > center.B);
+			Color grey = Ui.Get<Color>(new ListBoxCtrl(), "_scrollColorButtonsBorderDisabled");
+			Assert.True(grey.R == grey.G && grey.G == grey.B);
 		}
 	}
 }
