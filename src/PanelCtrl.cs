@@ -111,7 +111,6 @@ namespace ZaldeTia
         /// </summary>
         public PanelCtrl()
         {
-            InitializeComponent();
             SetStyle(ControlStyles.ResizeRedraw, true);
             SetStyle(ControlStyles.AllPaintingInWmPaint, true);
             SetStyle(ControlStyles.UserPaint, true);

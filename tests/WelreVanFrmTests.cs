@@ -205,12 +205,19 @@ namespace ZaldeTia.Tests
 		[Fact]
 		public void AddedControlsMoveIntoTheInnerPanel()
 		{
-			using (WelreVanFrm f = Show())
+			using (WelreVanFrm f = New())
 			{
 				LabelCtrl label = new LabelCtrl();
+				PanelCtrl panel = new PanelCtrl { Location = new Point(460, 200), Size = new Size(250, 120) };
 				f.Controls.Add(label);
-				Assert.Same(Ui.Get<PanelCtrl>(f, "pnlContainer"), label.Parent);
+				f.Controls.Add(panel);
+				f.Show();
+				Application.DoEvents();
+				PanelCtrl inner = Ui.Get<PanelCtrl>(f, "pnlContainer");
+				Assert.Same(inner, label.Parent);
 				Assert.Single(f.Controls);
+				Assert.True(f.ClientRectangle.Contains(inner.Bounds), inner.Bounds + " outside " + f.ClientRectangle);
+				Assert.Equal(new Rectangle(460, 200, 250, 120), panel.Bounds);
 			}
 		}
 	}
