@@ -111,7 +111,13 @@ namespace ZaldeTia
             public CheckBoxCtrl this[int index]
             {
                 get { return (CheckBoxCtrl)_items[index]; }
-                set { _items[index] = value; }
+                set
+                {
+                    CheckBoxCtrl old = _items[index];
+                    _items[index] = value;
+                    OnItemRemoved(old);
+                    OnItemAdded(value);
+                }
             }
 
             /// <summary>
@@ -532,6 +538,11 @@ namespace ZaldeTia
 
         private void _items_ItemsCleared(object sender)
         {
+            foreach (Control ctrl in this.Controls)
+            {
+                if (ctrl is CheckBoxCtrl)
+                    ((CheckBoxCtrl)ctrl).CheckedChanged -= new CheckBoxCtrl.CheckedChangedEventHandler(ctrl_CheckedChanged);
+            }
             this.Controls.Clear();
             this.Invalidate();
         }

@@ -142,6 +142,8 @@ namespace ZaldeTia
                 _vScrollAreaRec.Left, scrollBarTop,
                 _vScrollAreaRec.Right, _scrollBarBottomPosition.Y
             );
+            if (_vScrollbar != null)
+                _vScrollbar.Dispose();
             _vScrollbar = Tools.RoundRectangle(_vScrollBarRec, _scrollBarCornerRadius, Corners.All);
             }
         }
@@ -367,10 +369,14 @@ namespace ZaldeTia
             Graphics g = Graphics.FromHwnd(this.Handle);
             for (int i = 0; i < _rows.Count; i++)
             {
-                Int32 textWidth = (Int32)g.MeasureString(_rows[i][colIndex].Text, mergeFontStyles(Font, _rows[i][colIndex].FontStyle)).Width + 6;
+                Font font = mergeFontStyles(Font, _rows[i][colIndex].FontStyle);
+                Int32 textWidth = (Int32)g.MeasureString(_rows[i][colIndex].Text, font).Width + 6;
+                if (font != Font)
+                    font.Dispose();
                 if (textWidth > maxWidth)
                     maxWidth = textWidth;
             }
+            g.Dispose();
             _cols[colIndex].AutoSizedWidth = maxWidth;
             _cols[colIndex].NeedsResized = false;
         }
@@ -663,7 +669,7 @@ namespace ZaldeTia
         /// <summary>
         /// Horizontal counterpart: places the thumb's right edge from _hScrollLeftPixel. An offset
         /// of zero or less snaps to the left end. An offset at or past totalRight −
-        /// _hScrollPageSize snaps to the right end.
+        /// _hScrollPageSize snaps to the right end and is held at that offset.
         /// </summary>
         void calculateNewHScrollPosition()
         {
@@ -681,7 +687,10 @@ namespace ZaldeTia
             if (_hScrollLeftPixel <= 0)
                 _scrollBarBottomPosition.X = _scrollBarBottomMin.X;
             else if (_hScrollLeftPixel >= totalRight - _hScrollPageSize)
+            {
                 _scrollBarBottomPosition.X = _scrollBarBottomMax.X;
+                _hScrollLeftPixel = totalRight - _hScrollPageSize;
+            }
             else
             {
                 Int32 range = _scrollBarBottomMax.X - _scrollBarBottomMin.X;
@@ -763,14 +772,14 @@ namespace ZaldeTia
             g.MeasureString(outputStr, font, size, new StringFormat(StringFormatFlags.NoWrap), out fits, out lines);
             if (fits < outputStr.Length)
             {
-                outputStr = outputStr.Substring(0, fits - 1).TrimEnd(new Char[]{}) + "…";
+                outputStr = outputStr.Substring(0, Math.Max(fits - 1, 0)).TrimEnd(new Char[]{}) + "…";
                 g.MeasureString(outputStr, font, size, new StringFormat(StringFormatFlags.NoWrap), out fits, out lines);
                 if (fits < outputStr.Length)
                 {
-                    outputStr = outputStr.Substring(0, outputStr.Length - 2) + "…";
+                    outputStr = outputStr.Substring(0, Math.Max(outputStr.Length - 2, 0)) + "…";
                     g.MeasureString(outputStr, font, size, new StringFormat(StringFormatFlags.NoWrap), out fits, out lines);
                     if (fits < outputStr.Length)
-                        outputStr = outputStr.Substring(0, outputStr.Length - 2) + "…";
+                        outputStr = outputStr.Substring(0, Math.Max(outputStr.Length - 2, 0)) + "…";
                 }
             }
 
@@ -842,6 +851,7 @@ namespace ZaldeTia
                 GraphicsPath rp = Tools.RoundRectangle(r, 3, Corners.All);
 
                 e.Graphics.FillPath(b, rp);
+                rp.Dispose();
             }
 
             // Wheel and button steps of 20 px can push the offset below zero, so painting holds it
@@ -908,7 +918,6 @@ namespace ZaldeTia
                         continue;
                     for (Int32 j = 0; j < _cols.Count; j++)
                     {
-                        Font font = mergeFontStyles(Font, _rows[i][j].FontStyle);
                         Int32 colWidth = getColumnWidth(j);
                         
                         // Columns lying entirely left of the view are skipped but still advance
@@ -923,6 +932,7 @@ namespace ZaldeTia
                         if (left + 2 >= _hScrollPageSize)
                             break;
 
+                        Font font = mergeFontStyles(Font, _rows[i][j].FontStyle);
                         Int32 right = left + colWidth - 2;
                         Rectangle content = Rectangle.FromLTRB(left + 2, rowRec.Top, right, rowRec.Bottom);
 
@@ -957,6 +967,7 @@ namespace ZaldeTia
                             Rectangle trimmed = Rectangle.FromLTRB(content.Left, content.Top, right, content.Bottom);
                             e.Graphics.DrawImageUnscaledAndClipped(b, trimmed);
                                 b.Dispose();
+                                g.Dispose();
                         }
                         else if (_cols[j].Type == Column.ColumnType.CheckBox)
                         {
@@ -1052,6 +1063,8 @@ namespace ZaldeTia
                             }
                         }
 
+                        if (font != Font)
+                            font.Dispose();
                         left += colWidth;
                     }
                     }
@@ -1159,6 +1172,7 @@ namespace ZaldeTia
                     Rectangle trimmed = Rectangle.FromLTRB(content.Left, content.Top, right, content.Bottom);
                     e.Graphics.DrawImageUnscaledAndClipped(b, trimmed);
                         b.Dispose();
+                        g.Dispose();
 
                     // draw cell right border
                     headerLeft += colWidth;
@@ -2059,16 +2073,16 @@ namespace ZaldeTia
                     {
                         // New width = mouse X minus the column's left edge on screen. Example:
                         // widths 150 and 100, no scroll, resizing column 1. The edge is at 2 + 150
-                        // = 152, so the mouse at 300 gives 148. Fixed columns keep at least 15 px;
-                        // auto-sized or sole columns take the value unclamped.
+                        // = 152, so the mouse at 300 gives 148. Every column keeps at least 15 px.
                         Int32 resize = 2;
                         for (Int32 i = 0; i < _colBeingResized; i++)
                         {
                             resize += getColumnWidth(i);
                         }
-                        if (getColumnWidth(_colBeingResized) != e.Location.X - (resize - _hScrollLeftPixel))
+                        Int32 newWidth = Math.Max(15, e.Location.X - (resize - _hScrollLeftPixel));
+                        if (getColumnWidth(_colBeingResized) != newWidth)
                         {
-                            setColumnWidth(_colBeingResized, e.Location.X - (resize - _hScrollLeftPixel));
+                            setColumnWidth(_colBeingResized, newWidth);
                             calculateHScrollBarRegion();
 
                             Invalidate();
@@ -2767,7 +2781,7 @@ namespace ZaldeTia
                 }
                 set
                 {
-                    _text = value;
+                    _text = (value ?? "");
                     OnTextChanged();
                 }
             }
@@ -2887,21 +2901,24 @@ namespace ZaldeTia
             internal event ColumnAddedEventHandler ColumnAdded;
             protected void OnColumnAdded(Column col)
             {
-                ColumnAdded(this, col);
+                if (ColumnAdded != null)
+                    ColumnAdded(this, col);
             }
 
             internal delegate void ColumnRemovedEventHandler(Object o, Column col);
             internal event ColumnRemovedEventHandler ColumnRemoved;
             protected void OnColumnRemoved(Column col)
             {
-                ColumnRemoved(this, col);
+                if (ColumnRemoved != null)
+                    ColumnRemoved(this, col);
             }
 
             internal delegate void ColumnsClearedEventHandler(Object o);
             internal event ColumnsClearedEventHandler ColumnsCleared;
             protected void OnColumnsCleared()
             {
-                ColumnsCleared(this);
+                if (ColumnsCleared != null)
+                    ColumnsCleared(this);
             }
 
             List<Column> _items = new List<Column>();
@@ -2966,7 +2983,8 @@ namespace ZaldeTia
                 {
                     // Null or duplicate entries are skipped silently. Each column added raises its
                     // own ColumnAdded.
-                    try { Add(cols[i]); } catch { }
+                    if (cols[i] != null && !_items.Contains(cols[i]))
+                        Add(cols[i]);
                 }
             }
             public void AddRange(ColumnCollection colCollection)
@@ -2975,7 +2993,8 @@ namespace ZaldeTia
                     throw new ArgumentNullException("colCollection array cannot be null");
                 for (Int32 i = 0; i < colCollection.Count; i++)
                 {
-                    try { Add(colCollection[i]); } catch { }
+                    if (colCollection[i] != null && !_items.Contains(colCollection[i]))
+                        Add(colCollection[i]);
                 }
             }
 
@@ -3325,8 +3344,8 @@ namespace ZaldeTia
 
             /// <summary>
             /// The width used when AutoSizeWidth is on or the column stands alone. It is set by
-            /// measuring, by the single-column stretch in OnPaint, and by header drags, with no
-            /// minimum.
+            /// measuring, by the single-column stretch in OnPaint, and by header drags, which keep
+            /// at least 15 px; the setter itself has no minimum.
             /// </summary>
             internal Int32 AutoSizedWidth
             {
@@ -3359,43 +3378,50 @@ namespace ZaldeTia
             internal event RowRemovedEventHandler RowRemoved;
             protected void OnRowRemoved(Row row)
             {
-                RowRemoved(this, row);
+                if (RowRemoved != null)
+                    RowRemoved(this, row);
             }
 
             internal event RowAddedEventHandler RowAdded;
             protected void OnRowAdded(Row row)
             {
-                RowAdded(this, row);
+                if (RowAdded != null)
+                    RowAdded(this, row);
             }
 
             internal event RowsClearedEventHandler RowsCleared;
             protected void OnRowsCleared()
             {
-                RowsCleared(this);
+                if (RowsCleared != null)
+                    RowsCleared(this);
             }
 
             internal event RowItemRemovedEventHandler RowItemRemoved;
             protected void OnRowItemRemoved(RowItem rowItem, Int32 column)
             {
-                RowItemRemoved(this, rowItem, column);
+                if (RowItemRemoved != null)
+                    RowItemRemoved(this, rowItem, column);
             }
 
             internal event RowItemAddedEventHandler RowItemAdded;
             protected void OnRowItemAdded(RowItem rowItem, Int32 column)
             {
-                RowItemAdded(this, rowItem, column);
+                if (RowItemAdded != null)
+                    RowItemAdded(this, rowItem, column);
             }
 
             internal event RowSelectionChangedEventHandler RowSelectionChanged;
             protected void OnRowSelectionChanged()
             {
-                RowSelectionChanged(this);
+                if (RowSelectionChanged != null)
+                    RowSelectionChanged(this);
             }
 
             internal event RowTextChangedEventHandler RowTextChanged;
             protected void OnRowTextChanged(RowItem rowItem, Int32 column)
             {
-                RowTextChanged(this, rowItem, column);
+                if (RowTextChanged != null)
+                    RowTextChanged(this, rowItem, column);
             }
 
             internal event RowsSortedEventHandler RowsSorted;
@@ -3403,7 +3429,8 @@ namespace ZaldeTia
             Boolean _sortCurrentDesc = false;
             protected void OnRowsSorted()
             {
-                RowsSorted(this, _sortCurrentColumn, _sortCurrentDesc, _sortStickyColumn, _sortStickyDesc);
+                if (RowsSorted != null)
+                    RowsSorted(this, _sortCurrentColumn, _sortCurrentDesc, _sortStickyColumn, _sortStickyDesc);
             }
 
             List<Row> _items = new List<Row>();
@@ -3906,12 +3933,12 @@ namespace ZaldeTia
 
             void row_RowItemRemoved(Object o, RowItem rowitem, Int32 column)
             {
-                OnRowItemAdded(rowitem, column);
+                OnRowItemRemoved(rowitem, column);
             }
 
             void row_RowItemAdded(Object o, RowItem rowitem, Int32 column)
             {
-                OnRowItemRemoved(rowitem, column);
+                OnRowItemAdded(rowitem, column);
             }
 
             void row_RowTextChanged(Object o, RowItem rowItem, Int32 column)
@@ -4028,7 +4055,8 @@ namespace ZaldeTia
             {
                 Int32 index = _items.IndexOf(rowitem);
                 Boolean returner = _items.Remove(rowitem);
-                OnRowItemRemoved(rowitem, index);
+                if (returner)
+                    OnRowItemRemoved(rowitem, index);
                 rowitem.TextChanged -= new RowItem.TextChangedEventHandler(rowitem_TextChanged);
                 return returner;
             }

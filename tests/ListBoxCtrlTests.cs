@@ -101,6 +101,15 @@ namespace ZaldeTia.Tests
 				Assert.Equal(300 - 4, Ui.Get<int>(name, "_autoSizedWidth"));
 				l.Rows.Clear();
 				Assert.Equal(0, rows);
+
+				ListBoxCtrl.ColumnCollection more = new ListBoxCtrl.ColumnCollection();
+				more.Add(new Column("extra", "Extra", 50));
+				ListBoxCtrl.RowCollection moreRows = new ListBoxCtrl.RowCollection();
+				moreRows.Add(Row("n", "e"));
+				l.Columns.AddRange(more);
+				l.Rows.AddRange(moreRows);
+				Assert.Equal(2, columns);
+				Assert.Equal(1, rows);
 			}
 		}
 
@@ -142,6 +151,10 @@ namespace ZaldeTia.Tests
 				l.Rows.Add(Row("plum", "2", "2030-01-01", ""));
 				Assert.Equal("kiwi", l.Rows[0][0].Text);
 				Assert.Equal("plum", l.Rows[4][0].Text);
+
+				l.Rows[2][0].Text = null;
+				Click(l, 42, 10);
+				Assert.Equal("", l.Rows[0][0].Text);
 
 				sorted = "";
 				l.Rows.Sort(-1, false);
@@ -314,6 +327,16 @@ namespace ZaldeTia.Tests
 				Ui.Call(l, "OnMouseUp", Ui.Mouse(5, 10));
 				Assert.Equal(15, name.Width);
 				Assert.Equal(-1, Ui.Get<int>(l, "_colBeingResized"));
+
+				name.AutoSizeWidth = true;
+				Ui.Paint(l).Dispose();
+				int edge = Ui.Get<int>(name, "_autoSizedWidth");
+				Ui.Call(l, "OnMouseMove", Ui.Mouse(edge, 10, MouseButtons.None));
+				Ui.Call(l, "OnMouseDown", Ui.Mouse(edge, 10));
+				Ui.Call(l, "OnMouseMove", Ui.Mouse(0, 10));
+				Assert.Equal(15, Ui.Get<int>(name, "_autoSizedWidth"));
+				Ui.Paint(l).Dispose();
+				Ui.Call(l, "OnMouseUp", Ui.Mouse(0, 10));
 			}
 		}
 

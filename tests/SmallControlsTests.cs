@@ -160,10 +160,26 @@ namespace ZaldeTia.Tests
 				Ui.Call(b, "OnMouseClick", Ui.Mouse(5, 10));
 				Assert.Equal(-1, index);
 
+				CheckBoxCtrl x = list.Items.Get("x"), n = new CheckBoxCtrl { TextLabel = "n" };
+				list.Items[0] = n;
+				Assert.Same(list, n.Parent);
+				Assert.Null(x.Parent);
+				Ui.Call(x, "OnMouseClick", Ui.Mouse(5, 10));
+				Assert.Equal(-1, index);
+				Ui.Call(n, "OnMouseClick", Ui.Mouse(5, 10));
+				Assert.Equal(0, index);
+
 				list.Items.CheckAll(true);
 				Assert.All(list.Items.ToArray(), i => Assert.True(i.Checked));
 				list.Items.Clear();
 				Assert.Empty(list.Controls);
+				int reports = 0;
+				list.ItemCheckedChanged += (o, i, check) => reports++;
+				Ui.Call(c, "OnMouseClick", Ui.Mouse(5, 10));
+				Assert.Equal(0, reports);
+				list.Items.Add(c);
+				Ui.Call(c, "OnMouseClick", Ui.Mouse(5, 10));
+				Assert.Equal(1, reports);
 			}
 		}
 
