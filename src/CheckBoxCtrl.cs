@@ -106,9 +106,9 @@ namespace ZaldeTia
 			get { return _checkWidth; }
 			set
 			{
-				// The limits use the current box width, so the range changes with it. At the
-				// default Width 165 they allow 9 through 148.
-				if ((value > 8) && (value < (Width - _checkWidth - _padBetween)))
+				// The limits leave room for the wall padding and the gap. At the default Width 165
+				// they allow 9 through 158.
+				if ((value > 8) && (value < (Width - _padWall - _padBetween)))
 				{
 					_checkWidth = value;
 					Invalidate();

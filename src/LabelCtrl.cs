@@ -203,7 +203,7 @@ namespace ZaldeTia
 				int w = 5 + this.Padding.Left + this.Padding.Right;
 				int h = 4 + this.Padding.Top + this.Padding.Bottom;
 
-				SizeF size = graphics.MeasureString(_textLabel, Font);
+				SizeF size = graphics.MeasureString(_textLabel.Replace("\\n", Environment.NewLine), Font);
 				int width = Convert.ToInt32(size.Width + w);
 				int height = Convert.ToInt32(size.Height + h);
 

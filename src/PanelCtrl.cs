@@ -1275,7 +1275,7 @@ namespace ZaldeTia
                     Height - 1);
                 _panelRecDarkBorder = Rectangle.FromLTRB(shadow, height + shadow, Width - 1,
                     Height - 1);
-                _panelRecLightBorder = Rectangle.FromLTRB(1 + _dropShadow, height + 1 + shadow,
+                _panelRecLightBorder = Rectangle.FromLTRB(1 + shadow, height + 1 + shadow,
                     Width, Height);
             }
 
@@ -1296,7 +1296,8 @@ namespace ZaldeTia
                 // Example: width 50 and indent 5 give 55, so the dark border runs from 5 to 54.
                 int x = GroupTitleWidth + GroupTitleIndent;
                 if (GroupTitleAutoSize)
-                    x = autoSize(this.CreateGraphics());
+                    using (Graphics g = this.CreateGraphics())
+                        x = autoSize(g);
                 // Cached for isMouseOnTitle, which reads the title's right edge from here.
                 _currentGroupTitleWidth = x;
 

@@ -146,6 +146,7 @@ namespace ZaldeTia
                 bitmap.Dispose();
                 bitGraphics.Dispose();
             }
+            format.Dispose();
         }
         public static void DrawString(System.Drawing.Graphics g, Rectangle tClip, string text, Color color, Font font, ContentAlignment align)
         {
@@ -208,6 +209,7 @@ namespace ZaldeTia
             {
                 g.DrawString(text, font, brush, tClip, format);
             }
+            format.Dispose();
 
         }
 
@@ -292,6 +294,8 @@ namespace ZaldeTia
                         g.SetClip(clip.GetBounds(g));
                         g.FillPath(brush, path2);
                         g.Clip = oldClip;
+                        clip.Dispose();
+                        oldClip.Dispose();
                     }
                 }
 
@@ -364,12 +368,14 @@ namespace ZaldeTia
             {
                 if (!enabled)
                 {
-                    // A new Bitmap is allocated on every disabled draw and is not cached. Callers
-                    // that paint often create one per paint.
+                    // A new Bitmap is allocated on every disabled draw and is not cached; it is
+                    // disposed once drawn.
                     img = createDisabledImage(img);
                 }
 
                 g.DrawImage(img, imgClip);
+                if (!enabled)
+                    img.Dispose();
             }
         }
 
@@ -414,9 +420,9 @@ namespace ZaldeTia
         {
             if (rec.Height == 0 || rec.Width == 0)
                 return;
-            // The path is not disposed here. drawRec does not take ownership of it.
-            GraphicsPath path = Tools.RoundRectangle(rec, radius, Corners.All);
-            drawRec(graphics, path, color, fill);
+            // drawRec does not take ownership of the path, so it is disposed here.
+            using (GraphicsPath path = Tools.RoundRectangle(rec, radius, Corners.All))
+                drawRec(graphics, path, color, fill);
         }
         public static void DrawPanel(Graphics graphics, GraphicsPath path, Color color, bool fill)
         {
@@ -428,8 +434,8 @@ namespace ZaldeTia
                 return;
             // The shadow path's geometry comes entirely from RoundRectangleDropShadow. This method
             // only fills it.
-            GraphicsPath path = Tools.RoundRectangleDropShadow(rec, radius, Corners.All, depth, corner, diffuse);
-            drawRec(graphics, path, color, true);
+            using (GraphicsPath path = Tools.RoundRectangleDropShadow(rec, radius, Corners.All, depth, corner, diffuse))
+                drawRec(graphics, path, color, true);
         }
         public static void DrawPanelDropShadow(Graphics graphics, GraphicsPath path, Color color, Corners corner, int depth)
         {
@@ -503,6 +509,8 @@ namespace ZaldeTia
             {
                 graphics.DrawPath(pen, downTriangle);
             }
+            downTriangle.Dispose();
+            downTriangle2.Dispose();
 
         }
 
@@ -580,6 +588,7 @@ namespace ZaldeTia
             Graphics graphics = Graphics.FromImage(disabledImage);
             graphics.DrawImage(normalImage, new Rectangle(0, 0, disabledImageSize.Width, disabledImageSize.Height), 0, 0, disabledImageSize.Width, disabledImageSize.Height, GraphicsUnit.Pixel, attributes);
             graphics.Dispose();
+            attributes.Dispose();
             return disabledImage;
         }
 

@@ -16,6 +16,8 @@ namespace ZaldeTia {
         /// </summary>
         /// <param name="disposing"></param>
         protected override void Dispose(bool disposing) {
+            if (disposing && _thumbPath != null)
+                _thumbPath.Dispose();
             base.Dispose(disposing);
         }
 
@@ -46,6 +48,8 @@ namespace ZaldeTia {
                 // PositionChanged.
                 if (_currentPosition > _maxPostion)
                     _currentPosition = _maxPostion;
+                // The thumb is placed again for the new range.
+                this.PositionCurrent = _currentPosition;
 
                 this.Invalidate();
             }
@@ -71,6 +75,7 @@ namespace ZaldeTia {
                 // PositionChanged.
                 if (_currentPosition < _minPosition)
                     _currentPosition = _minPosition;
+                this.PositionCurrent = _currentPosition;
 
                 this.Invalidate();
             }
@@ -247,14 +252,16 @@ namespace ZaldeTia {
             int left = _thumbRec.Left;
 
             // Keeps the 8-pixel-wide thumb inside the control. Below 5 it snaps to the left edge,
-            // and past Width - 6 it sits 3 pixels in from the right edge.
+            // and from Width - 6 on it sits 3 pixels in from the right edge.
             if (p.X < 5)
                 _thumbRec = Rectangle.FromLTRB(1, 1, 9, 12);
-            else if (p.X > (this.DisplayRectangle.Width - 6))
+            else if (p.X >= (this.DisplayRectangle.Width - 6))
                 _thumbRec = Rectangle.FromLTRB(this.DisplayRectangle.Right - 11, 1, this.DisplayRectangle.Right - 3, 12);
             else
                 _thumbRec = Rectangle.FromLTRB(p.X - 4, 1, p.X + 4, 12);
             // The path is rebuilt on every call, and painting and hit testing both use it.
+            if (_thumbPath != null)
+                _thumbPath.Dispose();
             _thumbPath = Tools.SliderChisel(_thumbRec, 2);
 
             // The value is derived from the thumb only while dragging. Otherwise the thumb follows
@@ -332,10 +339,20 @@ namespace ZaldeTia {
                 e.Graphics.FillPath(brush, this._thumbPath);
                 // Restores the original clip so the border below is drawn unclipped.
                 e.Graphics.Clip = clip;
+                thumbReg.Dispose();
+                clip.Dispose();
             }
             using (Pen pen = new Pen(colors.BorderOut)) {
                 e.Graphics.DrawPath(pen, this._thumbPath);
             }
+        }
+
+        /// <summary>
+        /// The thumb follows the value across the new width.
+        /// </summary>
+        protected override void OnResize(System.EventArgs e) {
+            this.PositionCurrent = _currentPosition;
+            base.OnResize(e);
         }
 
         #region Mouse effects

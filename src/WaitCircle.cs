@@ -112,8 +112,8 @@ namespace ZaldeTia
                         colorToUse = Color.FromArgb(50, this.ForeColor);                
                     }
 
-                    using (Pen p = new Pen(colorToUse))
-                        e.Graphics.FillPath(p.Brush, _wedgeRegions[i]);
+                    using (SolidBrush b = new SolidBrush(colorToUse))
+                        e.Graphics.FillPath(b, _wedgeRegions[i]);
                 }
             }
         }
@@ -122,6 +122,8 @@ namespace ZaldeTia
         {
             lock (_sync)
             {
+                foreach (GraphicsPath path in _wedgeRegions)
+                    path.Dispose();
                 _wedgeRegions.Clear();
 
                 // The one-pixel reduction keeps the arc's right and bottom edges inside the client

@@ -296,9 +296,9 @@ namespace ZaldeTia
 				Rectangle r1 = Rectangle.FromLTRB(DisplayRectangle.Left + 1, DisplayRectangle.Top + 1,
 																				DisplayRectangle.Right - 3, DisplayRectangle.Bottom - 3);
 				if (titleWithTab && WindowState == FormWindowState.Normal)
-					drawWindowWithTab(_titleWidth - 3, r1);
+					drawWindowWithTab(_titleWidth - 3, r1).Dispose();
 				else
-					drawWindowWithoutTab(r1);
+					drawWindowWithoutTab(r1).Dispose();
 
 				Rectangle r2 = Rectangle.FromLTRB(DisplayRectangle.Left + 2, DisplayRectangle.Top + 2,
 																				DisplayRectangle.Right - 4, DisplayRectangle.Bottom - 4);
@@ -323,8 +323,10 @@ namespace ZaldeTia
 				g.SmoothingMode = SmoothingMode.AntiAlias;
 				using (Pen pen = new Pen(Color.FromArgb(35, Color.White)))
 				{
-					e.Graphics.DrawPath(pen, gp2);
+					g.DrawPath(pen, gp2);
 				}
+				gp1.Dispose();
+				gp2.Dispose();
 			
 				#endregion
 			
@@ -335,7 +337,8 @@ namespace ZaldeTia
 					ColorBlend c1 = new ColorBlend();
 					c1.Positions = new float[] { 0.0F, 0.33F, 0.90F, 0.95F, 1.0F };
 					c1.Colors = new Color[] { Color.FromArgb(0, Color.Blue), Color.FromArgb(0, Color.DarkBlue), Color.FromArgb(0, Color.DarkBlue), Color.FromArgb(25, Color.LightBlue), Color.FromArgb(15, Color.DarkBlue) };
-					Render.DrawBlendedGradient(g, getTitleWithoutTab(r3), new Point(r2.Left, r2.Top + 1), new Point(r2.Left, r2.Top + _titleHeight), c1);
+					using (GraphicsPath title = getTitleWithoutTab(r3))
+						Render.DrawBlendedGradient(g, title, new Point(r2.Left, r2.Top + 1), new Point(r2.Left, r2.Top + _titleHeight), c1);
 				
 					if (this == Form.ActiveForm)
 					{
@@ -346,7 +349,8 @@ namespace ZaldeTia
 						// The orange ribbon only appears on the active form. Its gradient ends
 						// CONTROLBOXWIDTH pixels before the tab edge, so it stops short of the
 						// buttons.
-						Render.DrawBlendedGradient(g, getTitleRibbonTab(r5), new Point(r2.Left, r2.Top + 1), new Point(r2.Left + _titleWidth - CONTROLBOXWIDTH, r2.Top + 1), c3);
+						using (GraphicsPath ribbon = getTitleRibbonTab(r5))
+							Render.DrawBlendedGradient(g, ribbon, new Point(r2.Left, r2.Top + 1), new Point(r2.Left + _titleWidth - CONTROLBOXWIDTH, r2.Top + 1), c3);
 					}
 				}
 				else
@@ -355,7 +359,8 @@ namespace ZaldeTia
 					ColorBlend c1 = new ColorBlend();
 					c1.Positions = new float[] { 0.0F, 0.33F, 0.5F, 0.95F, 1.0F };
 					c1.Colors = new Color[] { Color.FromArgb(0, Color.Blue), Color.FromArgb(0, Color.DarkBlue), Color.FromArgb(0, Color.DarkBlue), Color.FromArgb(25, Color.LightBlue), Color.FromArgb(15, Color.DarkBlue) };
-					Render.DrawBlendedGradient(g, getTitleWithoutTab(r3), new Point(r2.Left, r2.Top + 1), new Point(r2.Left, r2.Top + _titleHeight), c1);
+					using (GraphicsPath title = getTitleWithoutTab(r3))
+						Render.DrawBlendedGradient(g, title, new Point(r2.Left, r2.Top + 1), new Point(r2.Left, r2.Top + _titleHeight), c1);
 				
 					if (this == Form.ActiveForm)
 					{
@@ -363,7 +368,8 @@ namespace ZaldeTia
 						ColorBlend c3 = new ColorBlend();
 						c3.Positions = new float[] { 0.0F, 0.1F, 0.4F, 0.5F, 0.6F, 0.9F, 1.0F };
 						c3.Colors = new Color[] { Color.FromArgb(0, Color.Orange), Color.FromArgb(0, Color.DarkOrange), Color.FromArgb(200, Color.Orange), Color.FromArgb(200, Color.DarkOrange), Color.FromArgb(200, Color.Orange), Color.FromArgb(0, Color.LightBlue), Color.FromArgb(0, Color.DarkBlue) };
-						Render.DrawBlendedGradient(g, getTitleRibbonTab(r5), new Point(r2.Left, r2.Top + 1), new Point(r2.Right - CONTROLBOXWIDTH, r2.Top + 1), c3);
+						using (GraphicsPath ribbon = getTitleRibbonTab(r5))
+							Render.DrawBlendedGradient(g, ribbon, new Point(r2.Left, r2.Top + 1), new Point(r2.Right - CONTROLBOXWIDTH, r2.Top + 1), c3);
 					}
 				}
 			

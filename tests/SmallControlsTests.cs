@@ -70,6 +70,10 @@ namespace ZaldeTia.Tests
 				Ui.Paint(l).Dispose();
 				Size fitted = l.Size;
 				Assert.True(fitted.Width < 100 && fitted.Height < 40);
+				l.TextLabel = "Right\\nRight";
+				Ui.Paint(l).Dispose();
+				Assert.Equal(fitted.Width, l.Width);
+				Assert.True(l.Height > fitted.Height + 10);
 				l.TextLabel = "A much longer text";
 				l.AutoSizeWidthOnly = true;
 				l.Height = 50;
@@ -105,7 +109,7 @@ namespace ZaldeTia.Tests
 				Assert.Equal(3, changes);
 
 				c.CheckBoxWidth = 8;
-				c.CheckBoxWidth = c.Width - 16;
+				c.CheckBoxWidth = c.Width - 6;
 				c.PaddingCheckFromWall = -1;
 				c.PaddingBetween = 0;
 				Assert.Equal(new[] { 12, 2, 4 }, new[] { c.CheckBoxWidth, c.PaddingCheckFromWall, c.PaddingBetween });
@@ -220,6 +224,22 @@ namespace ZaldeTia.Tests
 				Ui.Call(s, "OnMouseUp", Ui.Mouse(0, 6));
 				Assert.Equal(0, s.PositionCurrent);
 				Assert.Equal(2, changes);
+
+				Func<int> thumb = () => Ui.Get<Rectangle>(s, "_thumbRec").Right - 4;
+				s.PositionCurrent = 50;
+				Assert.Equal(74, thumb());
+				s.PositionMaximum = 200;
+				Assert.Equal(39, thumb());
+				s.Width = 288;
+				Assert.Equal(74, thumb());
+
+				s.Width = 150;
+				s.PositionMaximum = 1000;
+				Ui.Call(s, "OnMouseMove", Ui.Mouse(thumb(), 6, MouseButtons.None));
+				Ui.Call(s, "OnMouseDown", Ui.Mouse(thumb(), 6));
+				Ui.Call(s, "OnMouseMove", Ui.Mouse(144, 6));
+				Ui.Call(s, "OnMouseUp", Ui.Mouse(144, 6));
+				Assert.Equal(1000, s.PositionCurrent);
 			}
 		}
 
