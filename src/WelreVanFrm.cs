@@ -19,7 +19,6 @@ namespace ZaldeTia
 			public WelreVanFormDesigner() { }
 		}
 
-		#region INTL0
 		#region Perform Drag functions
 		// For dragging by window edge and corners
 		[DllImport("user32.dll", CharSet = CharSet.Auto)]
@@ -168,7 +167,6 @@ namespace ZaldeTia
 
 		}
 		#endregion
-		#endregion
 		#region Constructor
 		public WelreVanFrm()
 		{
@@ -210,8 +208,7 @@ namespace ZaldeTia
 		[STAThread]
 		static void Main()
 		{
-			WelreVanFrm MMF = new WelreVanFrm();
-			Application.Run(MMF);
+			Application.Run(new WelreVanFrm());
 		}
 		#endregion
 		#region Properties
