@@ -1009,9 +1009,9 @@ namespace ZaldeTia
                                 // The pressed look shows only while the hovered cell is the one
                                 // that was pressed; otherwise the hover look shows.
                                 if (_hoveredCell != _mouseDownCell)
-                                    bb = Tools.GenerateButtonColors2(Tools.FromHex("#FFD646"));
+                                    bb = Tools.GenerateHighlightButtonColors(Tools.FromHex("#FFD646"));
                                 else if (_hoveredCell == _mouseDownCell)
-                                    bb = Tools.GenerateButtonColors2(Tools.FromHex("#F88F2C"));
+                                    bb = Tools.GenerateHighlightButtonColors(Tools.FromHex("#F88F2C"));
 
                                 Bitmap bBmp = new Bitmap(checkbox.Width, checkbox.Height);
                                 Graphics bGraph = Graphics.FromImage(bBmp);

@@ -294,7 +294,7 @@ namespace ZaldeTia {
             // The track is a 5-pixel band centred in the 13-pixel height, running almost the full
             // width.
             Rectangle rec = Rectangle.FromLTRB(1, 5, this.DisplayRectangle.Right - 2, 10);
-            Render.DrawButton(e.Graphics, rec, Tools.GenerateButtonColors1(Tools.FromHex("#C1D5F1")), Corners.All, 3);
+            Render.DrawButton(e.Graphics, rec, Tools.GenerateNormalButtonColors(Tools.FromHex("#C1D5F1")), Corners.All, 3);
 
             // the control need the rectangle's information for painting the thumb
             // so this method is called before painting to calculate thumb's 
@@ -306,11 +306,11 @@ namespace ZaldeTia {
             // Pressed takes precedence over hovered, so the drag colour shows even when the hover
             // flag is also set.
             if (this._thumbPressed)
-                colors = Tools.GenerateButtonColors2(Tools.FromHex("#F88F2C"));
+                colors = Tools.GenerateHighlightButtonColors(Tools.FromHex("#F88F2C"));
             else if (this._thumbHovered)
-                colors = Tools.GenerateButtonColors2(Tools.FromHex("#FFD646"));
+                colors = Tools.GenerateHighlightButtonColors(Tools.FromHex("#FFD646"));
             else
-                colors = Tools.GenerateButtonColors1(Tools.FromHex("#C1D5F1"));
+                colors = Tools.GenerateNormalButtonColors(Tools.FromHex("#C1D5F1"));
 
             using (SolidBrush brush = new SolidBrush(colors.BgOut)) {
                 e.Graphics.FillPath(brush, this._thumbPath);

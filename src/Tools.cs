@@ -16,26 +16,26 @@ namespace ZaldeTia
 			// Weighted sum with weights 0.3, 0.59 and 0.11, which add up to 1, so the result stays
 			// in 0..255. Example: pure red (255,0,0) gives 76. Alpha is dropped and the result is
 			// opaque.
-			int grey = (int)((double)c.R * 0.3 + (double)c.G * 0.59 + (double)c.B * 0.11);
+			int grey = (int)(c.R * 0.3 + c.G * 0.59 + c.B * 0.11);
 
 			return Color.FromArgb(grey, grey, grey);
 		}
 
-		static Dictionary<int, ButtonColors> _buttonColorCache1 = new Dictionary<int, ButtonColors>();
+		static Dictionary<int, ButtonColors> _normalButtonColorCache = new Dictionary<int, ButtonColors>();
 
 		/// <summary>
 		/// Variant with a gentle highlight. Hue, saturation and lightness offsets are passed to
 		/// ColorFromHSLModification in that order.
 		/// </summary>
-		public static ButtonColors GenerateButtonColors1(Color baseColor)
+		public static ButtonColors GenerateNormalButtonColors(Color baseColor)
 		{
 			int baseColorArgb = baseColor.ToArgb();
 			// Results are cached per ARGB value, so repeated calls with the same color return the
 			// same ButtonColors instance; callers that change it change the cached entry too.
-			if (_buttonColorCache1.ContainsKey(baseColorArgb))
+			if (_normalButtonColorCache.ContainsKey(baseColorArgb))
 			{
 				ButtonColors returnValue;
-				_buttonColorCache1.TryGetValue(baseColorArgb, out returnValue);
+				_normalButtonColorCache.TryGetValue(baseColorArgb, out returnValue);
 				return returnValue;
 			}
 
@@ -49,24 +49,24 @@ namespace ZaldeTia
 
 			// Add throws if the key is already present. The dictionary has no locking, so calls
 			// from more than one thread at once can get past the check together.
-			_buttonColorCache1.Add(baseColorArgb, bc);
+			_normalButtonColorCache.Add(baseColorArgb, bc);
 
 			return bc;
 		}
 
-		static Dictionary<int, ButtonColors> _buttonColorCache2 = new Dictionary<int, ButtonColors>();
+		static Dictionary<int, ButtonColors> _highlightButtonColorCache = new Dictionary<int, ButtonColors>();
 
 		/// <summary>
 		/// Variant with stronger contrast: brighter gloss and center, and a border with less
 		/// saturation and much darker, from its own separate cache.
 		/// </summary>
-		public static ButtonColors GenerateButtonColors2(Color baseColor)
+		public static ButtonColors GenerateHighlightButtonColors(Color baseColor)
 		{
 			int baseColorArgb = baseColor.ToArgb();
-			if (_buttonColorCache2.ContainsKey(baseColorArgb))
+			if (_highlightButtonColorCache.ContainsKey(baseColorArgb))
 			{
 				ButtonColors returnValue;
-				_buttonColorCache2.TryGetValue(baseColorArgb, out returnValue);
+				_highlightButtonColorCache.TryGetValue(baseColorArgb, out returnValue);
 				return returnValue;
 			}
 
@@ -78,7 +78,7 @@ namespace ZaldeTia
 			bc.GlossyNorth = HSLColor.ColorFromHSLModification(baseColor, 0, 0, 75);
 			bc.GlossySouth = HSLColor.ColorFromHSLModification(baseColor, 0, 0, 15);
 
-			_buttonColorCache2.Add(baseColorArgb, bc);
+			_highlightButtonColorCache.Add(baseColorArgb, bc);
 
 			return bc;
 		}
