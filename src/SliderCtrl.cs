@@ -12,7 +12,7 @@ namespace ZaldeTia {
     /// </summary>
     public class SliderCtrl : System.Windows.Forms.Control {
         /// <summary>
-        ///  This overridden method will dispose the components by makeing call to the base class's Dispose method.
+        ///  This overridden method will dispose the components by making a call to the base class's Dispose method.
         /// </summary>
         /// <param name="disposing"></param>
         protected override void Dispose(bool disposing) {
@@ -22,7 +22,7 @@ namespace ZaldeTia {
         }
 
         /// <summary>
-        /// This method will be used to initialize the components of the SLider control.
+        /// This method will be used to initialize the components of the Slider control.
         /// </summary>
         private void InitializeComponent() {
         }
@@ -31,23 +31,23 @@ namespace ZaldeTia {
         /// <summary>
         /// The Position max value.
         /// </summary>
-        private int _maxPostion = 100;
+        private int _maxPosition = 100;
 
         /// <summary>
         ///  The Slider's PositionMaximum Property. The default is 100.
         /// </summary>
         public int PositionMaximum {
-            get { return _maxPostion; }
+            get { return _maxPosition; }
             set {
                 // Setting the maximum below the current minimum throws. To move both bounds
                 // upward, set the maximum first; to move them downward, set the minimum first.
                 if (value < _minPosition)
                     throw new System.ArgumentOutOfRangeException("Max position cannot be lower than the Min position");
-                _maxPostion = value;
+                _maxPosition = value;
                 // Shrinking the range pulls the current value back inside it without raising
                 // PositionChanged.
-                if (_currentPosition > _maxPostion)
-                    _currentPosition = _maxPostion;
+                if (_currentPosition > _maxPosition)
+                    _currentPosition = _maxPosition;
                 // The thumb is placed again for the new range.
                 this.PositionCurrent = _currentPosition;
 
@@ -61,14 +61,14 @@ namespace ZaldeTia {
         private int _minPosition;
 
         /// <summary>
-        /// The Slider's PositionMinmum Property. The default is 0.
+        /// The Slider's PositionMinimum Property. The default is 0.
         /// </summary>
         public int PositionMinimum {
             get { return _minPosition; }
             set {
                 // Mirror rule of the maximum setter: setting the minimum above the current maximum
                 // throws.
-                if (value > _maxPostion)
+                if (value > _maxPosition)
                     throw new System.ArgumentOutOfRangeException("Min position cannot be greater than the Max position");
                 _minPosition = value;
                 // Raising the minimum pulls the current value up to it without raising
@@ -93,19 +93,19 @@ namespace ZaldeTia {
             get { return _currentPosition; }
             set {
                 // Out-of-range values are clamped rather than rejected.
-                if (value > _maxPostion)
-                    _currentPosition = _maxPostion;
+                if (value > _maxPosition)
+                    _currentPosition = _maxPosition;
                 else if (value < _minPosition)
                     _currentPosition = _minPosition;
                 else
                     _currentPosition = value;
 
                 // calculate the position of the thumb
-                double precentage = (double)(_currentPosition - _minPosition) / (_maxPostion - _minPosition);
+                double percentage = (double)(_currentPosition - _minPosition) / (_maxPosition - _minPosition);
                 // This is the inverse of the mapping in calculateThumb. For a value of 50 in
                 // 0..100 with Left 0 and Right 150, x is 138 * 0.5 = 69, so the point is 74 and
                 // the thumb spans 70..78.
-                double x = (this.DisplayRectangle.Right - 7 - (this.DisplayRectangle.Left + 5)) * precentage;
+                double x = (this.DisplayRectangle.Right - 7 - (this.DisplayRectangle.Left + 5)) * percentage;
                 // A value set in code must not raise PositionChanged. calculateThumb clears this
                 // flag again after it runs, so only this one call is silenced.
                 this._suppressChangeEvent = true;
@@ -272,7 +272,7 @@ namespace ZaldeTia {
                 // thumb Right of 73 gives (69 - 5) / 138 ≈ 0.464 and, for 0..100, a value of 46
                 // after truncation.
                 double x = (double)(_thumbRec.Right - 4 - (this.DisplayRectangle.Left + 5)) / (this.DisplayRectangle.Right - 7 - (this.DisplayRectangle.Left + 5));
-                double d = (this._maxPostion - this._minPosition) * x;
+                double d = (this._maxPosition - this._minPosition) * x;
                 this._currentPosition = this._minPosition + (int)d;
             }
 
