@@ -284,7 +284,7 @@ namespace ZaldeTia
 
 			// The box sits slightly below centre. Integer halving comes before the fractional
 			// shift; for Height 20 and width 12 that is 4 + 2.4, rounded to 6.
-			int top = Convert.ToInt32(((Height - _checkWidth) / 2) + (((float)_checkWidth) * 0.2));
+			int top = Convert.ToInt32(((Height - _checkWidth) / 2) + (_checkWidth * 0.2));
 			Rectangle rect = new Rectangle(PaddingCheckFromWall, top, _checkWidth, _checkWidth);
 			// rectS is offset by 1 for the light border and shadow; rectIn is inset by 2 for the
 			// gradient fill.
@@ -372,7 +372,7 @@ namespace ZaldeTia
 			{
 				// The label starts after the box and both paddings. It shares the box's downward
 				// shift of 0.2 × width so the text lines up with the box.
-				Rectangle rectString = Rectangle.FromLTRB(_padWall + _checkWidth + _padBetween, Convert.ToInt32(((float)_checkWidth) * 0.2), Width, Height);
+				Rectangle rectString = Rectangle.FromLTRB(_padWall + _checkWidth + _padBetween, Convert.ToInt32(_checkWidth * 0.2), Width, Height);
 
 				// Disabled controls draw the label in DimGray; CheckBoxCtrl_EnabledChanged
 				// repaints when Enabled flips.
@@ -503,21 +503,21 @@ namespace ZaldeTia
 
 				SizeF sizeF = graphics.MeasureString(_textLabel, Font);
 
-				int AWidth = Convert.ToInt32(sizeF.Width + (float)_padBetween + _padWall + _checkWidth + extraWidth);
-				int AHeight = Convert.ToInt32(sizeF.Height + extraHeight);
+				int autoWidth = Convert.ToInt32(sizeF.Width + _padBetween + _padWall + _checkWidth + extraWidth);
+				int autoHeight = Convert.ToInt32(sizeF.Height + extraHeight);
 				// Height is at least 1.6 × the box width, for example 19 for width 12, so the
 				// shifted box still fits.
-				if (AHeight < Convert.ToInt32(_checkWidth + extraHeight + (((float)_checkWidth) * 0.6)))
+				if (autoHeight < Convert.ToInt32(_checkWidth + extraHeight + (_checkWidth * 0.6)))
 				{
-					AHeight = Convert.ToInt32(_checkWidth + extraHeight + (((float)_checkWidth) * 0.6));
+					autoHeight = Convert.ToInt32(_checkWidth + extraHeight + (_checkWidth * 0.6));
 				}
 
 				// This only resizes on a real change. Otherwise every paint would resize and
 				// invalidate again without end.
-				if ((AWidth != Width) || (AHeight != Height))
+				if ((autoWidth != Width) || (autoHeight != Height))
 				{
-					Width = AWidth;
-					Height = AHeight;
+					Width = autoWidth;
+					Height = autoHeight;
 					Invalidate();
 					return true;
 				}
@@ -529,9 +529,9 @@ namespace ZaldeTia
 		private bool isMouseOnCheckBox(MouseEventArgs e)
 		{
 			// The box is widened by 2 pixels on every side for hover and click tests.
-			int fudgIn = 2;
-			if ((e.X > _padWall - fudgIn) && (e.X < (_padWall + _checkWidth + fudgIn)) &&
-				(e.Y > ((Height - _checkWidth) / 2) - fudgIn) && (e.Y < (((Height - _checkWidth) / 2) + _checkWidth + fudgIn)))
+			int margin = 2;
+			if ((e.X > _padWall - margin) && (e.X < (_padWall + _checkWidth + margin)) &&
+				(e.Y > ((Height - _checkWidth) / 2) - margin) && (e.Y < (((Height - _checkWidth) / 2) + _checkWidth + margin)))
 			{
 				return true;
 			}
