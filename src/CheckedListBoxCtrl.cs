@@ -110,7 +110,7 @@ namespace ZaldeTia
 
             public CheckBoxCtrl this[int index]
             {
-                get { return (CheckBoxCtrl)_items[index]; }
+                get { return _items[index]; }
                 set
                 {
                     CheckBoxCtrl old = _items[index];
@@ -329,9 +329,9 @@ namespace ZaldeTia
                 for (int i = 0; i < _items.Count; i++)
                 {
                     // Matching is exact and case-sensitive, and the first match wins.
-                    if (((CheckBoxCtrl)_items[i]).TextLabel.Equals(text))
+                    if (_items[i].TextLabel.Equals(text))
                     {
-                        return (CheckBoxCtrl)_items[i];
+                        return _items[i];
                     }
                 }
 
@@ -347,7 +347,7 @@ namespace ZaldeTia
 
                 for (int i = 0; i < _items.Count; i++)
                 {
-                    if (((CheckBoxCtrl)_items[i]).TextLabel.Equals(text))
+                    if (_items[i].TextLabel.Equals(text))
                     {
                         return true;
                     }
@@ -401,7 +401,7 @@ namespace ZaldeTia
             {
                 for (int i = 0; i < _items.Count; i++)
                 {
-                    if (((CheckBoxCtrl)_items[i]).TextLabel.Equals(text))
+                    if (_items[i].TextLabel.Equals(text))
                     {
                         return i;
                     }
@@ -414,7 +414,7 @@ namespace ZaldeTia
             {
                 for (int i = index; i < _items.Count; i++)
                 {
-                    if (((CheckBoxCtrl)_items[i]).TextLabel.Equals(text))
+                    if (_items[i].TextLabel.Equals(text))
                     {
                         return i;
                     }
@@ -429,7 +429,7 @@ namespace ZaldeTia
                 // With 5 items, index 3 and count 10 scan only 3 and 4.
                 for (int i = index; i < (index + count) && i < _items.Count; i++)
                 {
-                    if (((CheckBoxCtrl)_items[i]).TextLabel.Equals(text))
+                    if (_items[i].TextLabel.Equals(text))
                     {
                         return i;
                     }
