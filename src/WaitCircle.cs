@@ -141,40 +141,40 @@ namespace ZaldeTia
 
 
                 // Integer division; a width of 23 puts the centre at 11.
-                Point center = new Point((int)(rec.Width / 2), (int)(rec.Height / 2));
+                Point center = new Point(rec.Width / 2, rec.Height / 2);
                 // Each wedge spans one piece and is followed by a gap of one piece. With 12 wedges
                 // a piece is 15 degrees.
-                double pieceCount = Math.PI / Wedges;//180 degrees / wedges.
+                double pieceAngle = Math.PI / Wedges;//180 degrees / wedges.
 
                 //Start drawing one piece name activeWedge -0.5 because we want even length wedges...
                 for (double z = -0.5; z <= (Wedges * 2)-1; z += 2)
                 {
                     //calculate coordinates
-                    float startingTop = (float)(center.X + (-1 * ((double)rec.Width / 2) * Math.Cos(z * pieceCount)));
-                    float startingBottom = (float)(center.Y + (-1 * ((double)rec.Height / 2) * Math.Sin(z * pieceCount)));
-                    float innerStartingTop = (float)(center.X + (-1 * ((double)innerRec.Width / 2) * Math.Cos(z * pieceCount)));
-                    float innerStartingBottom = (float)(center.Y + (-1 * ((double)innerRec.Height / 2) * Math.Sin(z * pieceCount)));
+                    float startingX = (float)(center.X + (-1 * ((double)rec.Width / 2) * Math.Cos(z * pieceAngle)));
+                    float startingY = (float)(center.Y + (-1 * ((double)rec.Height / 2) * Math.Sin(z * pieceAngle)));
+                    float innerStartingX = (float)(center.X + (-1 * ((double)innerRec.Width / 2) * Math.Cos(z * pieceAngle)));
+                    float innerStartingY = (float)(center.Y + (-1 * ((double)innerRec.Height / 2) * Math.Sin(z * pieceAngle)));
 
-                    float endingTop = (float)(center.X + (-1 * ((double)rec.Width / 2) * Math.Cos((z + 1) * pieceCount)));
-                    float endingBottom = (float)(center.Y + (-1 * ((double)rec.Height / 2) * Math.Sin((z + 1) * pieceCount)));
-                    float innerEndingTop = (float)(center.X + (-1 * ((double)innerRec.Width / 2) * Math.Cos((z + 1) * pieceCount)));
-                    float innerEndingBottom = (float)(center.Y + (-1 * ((double)innerRec.Height / 2) * Math.Sin((z + 1) * pieceCount)));
+                    float endingX = (float)(center.X + (-1 * ((double)rec.Width / 2) * Math.Cos((z + 1) * pieceAngle)));
+                    float endingY = (float)(center.Y + (-1 * ((double)rec.Height / 2) * Math.Sin((z + 1) * pieceAngle)));
+                    float innerEndingX = (float)(center.X + (-1 * ((double)innerRec.Width / 2) * Math.Cos((z + 1) * pieceAngle)));
+                    float innerEndingY = (float)(center.Y + (-1 * ((double)innerRec.Height / 2) * Math.Sin((z + 1) * pieceAngle)));
 
                     //blank GraphicsPath
                     GraphicsPath gp = new GraphicsPath();
 
-                    gp.AddLine(innerStartingTop, innerStartingBottom, startingTop, startingBottom); //Starting Line.
+                    gp.AddLine(innerStartingX, innerStartingY, startingX, startingY); //Starting Line.
                     // The -180 matches the negated cos/sin used for the line endpoints. Wedge 0 is
                     // centred on the left, and later wedges follow clockwise.
-                    gp.AddArc(rec, (float)((z * pieceCount) * (180 / Math.PI)) - 180, (float)(pieceCount * (180 / Math.PI))); //Larger Arc
-                    gp.AddLine(endingTop, endingBottom, innerEndingTop, innerEndingBottom); //Ending Line
+                    gp.AddArc(rec, (float)((z * pieceAngle) * (180 / Math.PI)) - 180, (float)(pieceAngle * (180 / Math.PI))); //Larger Arc
+                    gp.AddLine(endingX, endingY, innerEndingX, innerEndingY); //Ending Line
 
                     //Only draw inside of the arc if there is a positive numbers for inner diameter...
                     if (innerRec.Width > 0 && innerRec.Height > 0)
                     {
                         // A negative sweep runs the inner arc back from the ending line to the
                         // starting line, so the path closes as a ring segment.
-                        gp.AddArc(innerRec, (float)(((z + 1) * pieceCount) * (180 / Math.PI)) - 180, (float)(pieceCount * (180 / Math.PI)) * -1); //Smaller Arc
+                        gp.AddArc(innerRec, (float)(((z + 1) * pieceAngle) * (180 / Math.PI)) - 180, (float)(pieceAngle * (180 / Math.PI)) * -1); //Smaller Arc
                     }
 
                     //End the shape
