@@ -10,7 +10,7 @@ namespace ZaldeTia
 		#region Local Variables
 		private string _textLabel = "Label";
 		private ContentAlignment _textAlign = ContentAlignment.MiddleLeft;
-		private Color _foreColor2 = Color.Transparent;
+		private Color _foreColorShadow = Color.Transparent;
 		private bool _sunken = false;
 		private FontStyle _fontStyle = FontStyle.Normal; //Normal, Raised, or Drop Shadow
 		private bool _autoSizeWidthOnly = false;
@@ -53,8 +53,8 @@ namespace ZaldeTia
 		}
 		public Color ForeColorShadow
 		{
-			get {return _foreColor2;}
-			set { _foreColor2 = value; this.Invalidate(); }
+			get {return _foreColorShadow;}
+			set { _foreColorShadow = value; this.Invalidate(); }
 		}
 		public FontStyle FontStyle
 		{

@@ -730,8 +730,8 @@ namespace ZaldeTia
                         }
 
                         using (Pen pen = new Pen(_groupTitleDarkBorder))
-                            e.Graphics.DrawArc(pen, Rectangle.FromLTRB(_groupTitleRecDarkBorder.Right - 16, _groupTitleRecStringArea.Bottom - 3,
-                                _groupTitleRecDarkBorder.Right - 16 + 3, _groupTitleRecStringArea.Bottom), 90, 90);
+                            e.Graphics.DrawArc(pen, Rectangle.FromLTRB(_groupTitleRecDarkBorder.Right - TOPBUBBLECONTEXTWIDTH, _groupTitleRecStringArea.Bottom - 3,
+                                _groupTitleRecDarkBorder.Right - TOPBUBBLECONTEXTWIDTH + 3, _groupTitleRecStringArea.Bottom), 90, 90);
                     }
 
                     if (_groupTitleDropDepth > 0)
@@ -1479,8 +1479,7 @@ namespace ZaldeTia
         private int autoSize(Graphics graphics)
         {
             SizeF size = graphics.MeasureString(_groupTitle, Font);
-            int x = Convert.ToInt32(size.Width + GroupTitlePadding.Left + GroupTitlePadding.Right + this.GroupTitleIndent + 3);
-            return x;
+            return Convert.ToInt32(size.Width + GroupTitlePadding.Left + GroupTitlePadding.Right + this.GroupTitleIndent + 3);
         }
     }
 }

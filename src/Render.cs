@@ -459,8 +459,8 @@ namespace ZaldeTia
         public static void DrawCheck(Graphics graphics, GraphicsPath path, Color color)
         {
             // Uses path points 1 and 3 as the gradient ends. The path must have at least 4 points
-            // or GetValue throws.
-            drawGradient(graphics, path, (System.Drawing.PointF)path.PathPoints.GetValue(1), (System.Drawing.PointF)path.PathPoints.GetValue(3), color, Color.FromArgb(50, color), null, false);
+            // or the lookup throws.
+            drawGradient(graphics, path, path.PathPoints[1], path.PathPoints[3], color, Color.FromArgb(50, color), null, false);
         }
 
         public static void DrawContextMenuIcon(Graphics graphics, System.Drawing.Point upperLeft, Color color, bool upperBar)
