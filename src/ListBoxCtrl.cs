@@ -498,35 +498,35 @@ namespace ZaldeTia
                 _scrollUpButton = new GraphicsPath();
                 // Arrow triangle in fractions of the bar width. For a 16 px bar the tip is 8 px
                 // across and 3 px down, and the base is 10 px down and inset 4 px from each side.
-                _scrollUpButton.AddLine(_vScrollAreaWButtonsRec.Left + ((float)_scrollBarWidth / 2f),
-                                        _vScrollAreaWButtonsRec.Top + ((float)_scrollBarWidth / 5.333f),
-                                        _vScrollAreaWButtonsRec.Right - ((float)_scrollBarWidth / 4f),
-                                        _vScrollAreaWButtonsRec.Top + ((float)_scrollBarWidth / 1.6f));
-                _scrollUpButton.AddLine(_vScrollAreaWButtonsRec.Right - ((float)_scrollBarWidth / 4f),
-                                        _vScrollAreaWButtonsRec.Top + ((float)_scrollBarWidth / 1.6f),
-                                        _vScrollAreaWButtonsRec.Left + ((float)_scrollBarWidth / 4f),
-                                        _vScrollAreaWButtonsRec.Top + ((float)_scrollBarWidth / 1.6f));
-                _scrollUpButton.AddLine(_vScrollAreaWButtonsRec.Left  + ((float)_scrollBarWidth / 4f),
-                                        _vScrollAreaWButtonsRec.Top + ((float)_scrollBarWidth / 1.6f),
-                                        _vScrollAreaWButtonsRec.Left + ((float)_scrollBarWidth / 2f),
-                                        _vScrollAreaWButtonsRec.Top + ((float)_scrollBarWidth / 5.333f));
+                _scrollUpButton.AddLine(_vScrollAreaWButtonsRec.Left + (_scrollBarWidth / 2f),
+                                        _vScrollAreaWButtonsRec.Top + (_scrollBarWidth / 5.333f),
+                                        _vScrollAreaWButtonsRec.Right - (_scrollBarWidth / 4f),
+                                        _vScrollAreaWButtonsRec.Top + (_scrollBarWidth / 1.6f));
+                _scrollUpButton.AddLine(_vScrollAreaWButtonsRec.Right - (_scrollBarWidth / 4f),
+                                        _vScrollAreaWButtonsRec.Top + (_scrollBarWidth / 1.6f),
+                                        _vScrollAreaWButtonsRec.Left + (_scrollBarWidth / 4f),
+                                        _vScrollAreaWButtonsRec.Top + (_scrollBarWidth / 1.6f));
+                _scrollUpButton.AddLine(_vScrollAreaWButtonsRec.Left  + (_scrollBarWidth / 4f),
+                                        _vScrollAreaWButtonsRec.Top + (_scrollBarWidth / 1.6f),
+                                        _vScrollAreaWButtonsRec.Left + (_scrollBarWidth / 2f),
+                                        _vScrollAreaWButtonsRec.Top + (_scrollBarWidth / 5.333f));
                 _scrollUpButton.CloseFigure();
                 
                 if (_scrollDownButton != null)
                     _scrollDownButton.Dispose();
                 _scrollDownButton = new GraphicsPath();
-                _scrollDownButton.AddLine(_vScrollAreaWButtonsRec.Left + ((float)_scrollBarWidth / 2f),
-                                          _vScrollAreaWButtonsRec.Bottom - ((float)_scrollBarWidth / 5.333f),
-                                          _vScrollAreaWButtonsRec.Right - ((float)_scrollBarWidth / 4f),
-                                          _vScrollAreaWButtonsRec.Bottom - ((float)_scrollBarWidth / 1.6f));
-                _scrollDownButton.AddLine(_vScrollAreaWButtonsRec.Right - ((float)_scrollBarWidth / 4f),
-                                          _vScrollAreaWButtonsRec.Bottom - ((float)_scrollBarWidth / 1.6f),
-                                          _vScrollAreaWButtonsRec.Left + ((float)_scrollBarWidth / 4f),
-                                          _vScrollAreaWButtonsRec.Bottom - ((float)_scrollBarWidth / 1.6f));
-                _scrollDownButton.AddLine(_vScrollAreaWButtonsRec.Left  + ((float)_scrollBarWidth / 4f),
-                                          _vScrollAreaWButtonsRec.Bottom - ((float)_scrollBarWidth / 1.6f),
-                                          _vScrollAreaWButtonsRec.Left + ((float)_scrollBarWidth / 2f),
-                                          _vScrollAreaWButtonsRec.Bottom - ((float)_scrollBarWidth / 5.333f));
+                _scrollDownButton.AddLine(_vScrollAreaWButtonsRec.Left + (_scrollBarWidth / 2f),
+                                          _vScrollAreaWButtonsRec.Bottom - (_scrollBarWidth / 5.333f),
+                                          _vScrollAreaWButtonsRec.Right - (_scrollBarWidth / 4f),
+                                          _vScrollAreaWButtonsRec.Bottom - (_scrollBarWidth / 1.6f));
+                _scrollDownButton.AddLine(_vScrollAreaWButtonsRec.Right - (_scrollBarWidth / 4f),
+                                          _vScrollAreaWButtonsRec.Bottom - (_scrollBarWidth / 1.6f),
+                                          _vScrollAreaWButtonsRec.Left + (_scrollBarWidth / 4f),
+                                          _vScrollAreaWButtonsRec.Bottom - (_scrollBarWidth / 1.6f));
+                _scrollDownButton.AddLine(_vScrollAreaWButtonsRec.Left  + (_scrollBarWidth / 4f),
+                                          _vScrollAreaWButtonsRec.Bottom - (_scrollBarWidth / 1.6f),
+                                          _vScrollAreaWButtonsRec.Left + (_scrollBarWidth / 2f),
+                                          _vScrollAreaWButtonsRec.Bottom - (_scrollBarWidth / 5.333f));
                 _scrollDownButton.CloseFigure();
             }
 
@@ -579,35 +579,35 @@ namespace ZaldeTia
                     if (_scrollLeftButton != null)
                         _scrollLeftButton.Dispose();
                     _scrollLeftButton = new GraphicsPath();
-                    _scrollLeftButton.AddLine(_hScrollAreaWButtonsRec.Left + ((float)_scrollBarWidth / 5.333f),
-                                              _hScrollAreaWButtonsRec.Top + ((float)_scrollBarWidth / 2f),
-                                              _hScrollAreaWButtonsRec.Left + ((float)_scrollBarWidth / 1.6f),
-                                              _hScrollAreaWButtonsRec.Top + ((float)_scrollBarWidth / 4f));
-                    _scrollLeftButton.AddLine(_hScrollAreaWButtonsRec.Left + ((float)_scrollBarWidth / 1.6f),
-                                              _hScrollAreaWButtonsRec.Top + ((float)_scrollBarWidth / 4f),
-                                              _hScrollAreaWButtonsRec.Left + ((float)_scrollBarWidth / 1.6f),
-                                              _hScrollAreaWButtonsRec.Bottom - ((float)_scrollBarWidth / 4f));
-                    _scrollLeftButton.AddLine(_hScrollAreaWButtonsRec.Left + ((float)_scrollBarWidth / 1.6f),
-                                              _hScrollAreaWButtonsRec.Bottom - ((float)_scrollBarWidth / 4f),
-                                              _hScrollAreaWButtonsRec.Left + ((float)_scrollBarWidth / 5.333f),
-                                              _hScrollAreaWButtonsRec.Top + ((float)_scrollBarWidth / 2f));
+                    _scrollLeftButton.AddLine(_hScrollAreaWButtonsRec.Left + (_scrollBarWidth / 5.333f),
+                                              _hScrollAreaWButtonsRec.Top + (_scrollBarWidth / 2f),
+                                              _hScrollAreaWButtonsRec.Left + (_scrollBarWidth / 1.6f),
+                                              _hScrollAreaWButtonsRec.Top + (_scrollBarWidth / 4f));
+                    _scrollLeftButton.AddLine(_hScrollAreaWButtonsRec.Left + (_scrollBarWidth / 1.6f),
+                                              _hScrollAreaWButtonsRec.Top + (_scrollBarWidth / 4f),
+                                              _hScrollAreaWButtonsRec.Left + (_scrollBarWidth / 1.6f),
+                                              _hScrollAreaWButtonsRec.Bottom - (_scrollBarWidth / 4f));
+                    _scrollLeftButton.AddLine(_hScrollAreaWButtonsRec.Left + (_scrollBarWidth / 1.6f),
+                                              _hScrollAreaWButtonsRec.Bottom - (_scrollBarWidth / 4f),
+                                              _hScrollAreaWButtonsRec.Left + (_scrollBarWidth / 5.333f),
+                                              _hScrollAreaWButtonsRec.Top + (_scrollBarWidth / 2f));
                     _scrollLeftButton.CloseFigure();
 
                     if (_scrollRightButton != null)
                         _scrollRightButton.Dispose();
                     _scrollRightButton = new GraphicsPath();
-                    _scrollRightButton.AddLine(_hScrollAreaWButtonsRec.Right - ((float)_scrollBarWidth / 5.333f),
-                                               _hScrollAreaWButtonsRec.Top + ((float)_scrollBarWidth / 2f),
-                                               _hScrollAreaWButtonsRec.Right - ((float)_scrollBarWidth / 1.6f),
-                                               _hScrollAreaWButtonsRec.Top + ((float)_scrollBarWidth / 4f));
-                    _scrollRightButton.AddLine(_hScrollAreaWButtonsRec.Right - ((float)_scrollBarWidth / 1.6f),
-                                               _hScrollAreaWButtonsRec.Top + ((float)_scrollBarWidth / 4f),
-                                               _hScrollAreaWButtonsRec.Right - ((float)_scrollBarWidth / 1.6f),
-                                               _hScrollAreaWButtonsRec.Bottom - ((float)_scrollBarWidth / 4f));
-                    _scrollRightButton.AddLine(_hScrollAreaWButtonsRec.Right - ((float)_scrollBarWidth / 1.6f),
-                                               _hScrollAreaWButtonsRec.Bottom - ((float)_scrollBarWidth / 4f),
-                                               _hScrollAreaWButtonsRec.Right - ((float)_scrollBarWidth / 5.333f),
-                                               _hScrollAreaWButtonsRec.Top + ((float)_scrollBarWidth / 2f));
+                    _scrollRightButton.AddLine(_hScrollAreaWButtonsRec.Right - (_scrollBarWidth / 5.333f),
+                                               _hScrollAreaWButtonsRec.Top + (_scrollBarWidth / 2f),
+                                               _hScrollAreaWButtonsRec.Right - (_scrollBarWidth / 1.6f),
+                                               _hScrollAreaWButtonsRec.Top + (_scrollBarWidth / 4f));
+                    _scrollRightButton.AddLine(_hScrollAreaWButtonsRec.Right - (_scrollBarWidth / 1.6f),
+                                               _hScrollAreaWButtonsRec.Top + (_scrollBarWidth / 4f),
+                                               _hScrollAreaWButtonsRec.Right - (_scrollBarWidth / 1.6f),
+                                               _hScrollAreaWButtonsRec.Bottom - (_scrollBarWidth / 4f));
+                    _scrollRightButton.AddLine(_hScrollAreaWButtonsRec.Right - (_scrollBarWidth / 1.6f),
+                                               _hScrollAreaWButtonsRec.Bottom - (_scrollBarWidth / 4f),
+                                               _hScrollAreaWButtonsRec.Right - (_scrollBarWidth / 5.333f),
+                                               _hScrollAreaWButtonsRec.Top + (_scrollBarWidth / 2f));
                     _scrollRightButton.CloseFigure();
                 }
             }
@@ -753,7 +753,7 @@ namespace ZaldeTia
         }
         #endregion
 
-        #region String and colx 2 index op
+        #region String and x to column index operations
         /// <summary>
         /// Shortens text to one line ending in an ellipsis. After the first cut it retries twice,
         /// each time dropping one more character before the ellipsis. Example: if 8 characters of
@@ -868,7 +868,7 @@ namespace ZaldeTia
             // DisplayRectangle stands for "no focused row on screen". The focus rectangle is drawn
             // only if a row replaces it.
             Rectangle focusedRowRec = this.DisplayRectangle;
-            Color _selectedBorderColor = Color.FromArgb(100, Tools.FromHex("#15428B"));
+            Color selectedBorderColor = Color.FromArgb(100, Tools.FromHex("#15428B"));
 
             // then draw in text entries
             for (Int32 i = _startRow; i < _startRow + _vScrollPageSize + 1; i++)
@@ -1005,17 +1005,17 @@ namespace ZaldeTia
                                     checkbox.Left, checkbox.Top,
                                     checkbox.Right+1, checkbox.Bottom+1
                                 );
-                                ButtonColors bb = null;
+                                ButtonColors colors = null;
                                 // The pressed look shows only while the hovered cell is the one
                                 // that was pressed; otherwise the hover look shows.
                                 if (_hoveredCell != _mouseDownCell)
-                                    bb = Tools.GenerateHighlightButtonColors(Tools.FromHex("#FFD646"));
+                                    colors = Tools.GenerateHighlightButtonColors(Tools.FromHex("#FFD646"));
                                 else if (_hoveredCell == _mouseDownCell)
-                                    bb = Tools.GenerateHighlightButtonColors(Tools.FromHex("#F88F2C"));
+                                    colors = Tools.GenerateHighlightButtonColors(Tools.FromHex("#F88F2C"));
 
                                 Bitmap bBmp = new Bitmap(checkbox.Width, checkbox.Height);
                                 Graphics bGraph = Graphics.FromImage(bBmp);
-                                Render.DrawButton(bGraph, Rectangle.FromLTRB(0, 0, checkbox.Width, checkbox.Height), bb, Corners.All, 1);
+                                Render.DrawButton(bGraph, Rectangle.FromLTRB(0, 0, checkbox.Width, checkbox.Height), colors, Corners.All, 1);
                                 e.Graphics.DrawImageUnscaledAndClipped(bBmp, checkbox);
                                     bBmp.Dispose();
                                     bGraph.Dispose();
@@ -1029,7 +1029,7 @@ namespace ZaldeTia
 
                                 Bitmap nBmp = new Bitmap(checkbox.Width, checkbox.Height);
                                 Graphics nGraph = Graphics.FromImage(nBmp);
-                                Render.DrawPanel(nGraph, Rectangle.FromLTRB(0, 0, checkbox.Width - 1, checkbox.Height - 1), _selectedBorderColor, false, 1);
+                                Render.DrawPanel(nGraph, Rectangle.FromLTRB(0, 0, checkbox.Width - 1, checkbox.Height - 1), selectedBorderColor, false, 1);
                                 e.Graphics.DrawImageUnscaledAndClipped(nBmp, Rectangle.FromLTRB(checkbox.Left, checkbox.Top, checkbox.Right, checkbox.Bottom));
                                     nBmp.Dispose();
                                     nGraph.Dispose();
@@ -1139,14 +1139,14 @@ namespace ZaldeTia
                         GraphicsPath sortIcon = new GraphicsPath();
                         // The triangle is 8 px wide. Its third point sits 8 px above the midline
                         // when descending and 8 px below when ascending.
-                        Point midle = new Point(headerLeft + colWidth - 4, _headerHeight / 2);
-                        Point horizontalDist = new Point(midle.X - 8, midle.Y);
+                        Point middle = new Point(headerLeft + colWidth - 4, _headerHeight / 2);
+                        Point horizontalDist = new Point(middle.X - 8, middle.Y);
                         Point verticalDist;
                         if (_sortDescending)
-                            verticalDist = new Point(midle.X - 4, midle.Y - 8);
+                            verticalDist = new Point(middle.X - 4, middle.Y - 8);
                         else
-                            verticalDist = new Point(midle.X - 4, midle.Y + 8);
-                        sortIcon.AddLine(midle, horizontalDist);
+                            verticalDist = new Point(middle.X - 4, middle.Y + 8);
+                        sortIcon.AddLine(middle, horizontalDist);
                         sortIcon.AddLine(horizontalDist, verticalDist);
                         sortIcon.CloseAllFigures();
                         using (Pen penSortIcon = new Pen(_scrollColorBar2))
@@ -1191,7 +1191,7 @@ namespace ZaldeTia
             #endregion
 
             #region Scroll bars
-            Color _scrollDisabledFillColor = HSLColor.ColorFromHSLModification(_baseColor, 0, -30, -100);
+            Color scrollDisabledFillColor = HSLColor.ColorFromHSLModification(_baseColor, 0, -30, -100);
             // A bar is drawn when needed or forced. It uses the normal palette only when scrolling
             // is possible and the control is enabled.
             if (_vScrollEnabled || _alwaysShowVerticalScrollBar)
@@ -1266,7 +1266,7 @@ namespace ZaldeTia
                     }
                     else
                     {
-                        using (Pen penScrollButton = new Pen(_scrollDisabledFillColor))
+                        using (Pen penScrollButton = new Pen(scrollDisabledFillColor))
                         {
                             e.Graphics.FillPath(penScrollButton.Brush, _scrollUpButton);
                             penScrollButton.Color = Color.FromArgb(50, Color.White);
@@ -1294,7 +1294,7 @@ namespace ZaldeTia
                     }
                     else
                     {
-                        using (Pen penScrollButton = new Pen(_scrollDisabledFillColor))
+                        using (Pen penScrollButton = new Pen(scrollDisabledFillColor))
                         {
                             e.Graphics.FillPath(penScrollButton.Brush, _scrollDownButton);
                             penScrollButton.Color = Color.FromArgb(50, Color.White);
@@ -1384,7 +1384,7 @@ namespace ZaldeTia
                     }
                     else
                     {
-                        using (Pen penScrollButton = new Pen(_scrollDisabledFillColor))
+                        using (Pen penScrollButton = new Pen(scrollDisabledFillColor))
                         {
                             e.Graphics.FillPath(penScrollButton.Brush, _scrollLeftButton);
                             penScrollButton.Color = Color.FromArgb(50, Color.White);
@@ -1412,7 +1412,7 @@ namespace ZaldeTia
                     }
                     else
                     {
-                        using (Pen penScrollButton = new Pen(_scrollDisabledFillColor))
+                        using (Pen penScrollButton = new Pen(scrollDisabledFillColor))
                         {
                             e.Graphics.FillPath(penScrollButton.Brush, _scrollRightButton);
                             penScrollButton.Color = Color.FromArgb(50, Color.White);
@@ -1604,7 +1604,7 @@ namespace ZaldeTia
 
         #endregion
 
-        #region DasBladenSteuerung
+        #region Control event overrides
 
         /// <summary>
         /// Text and bars switch to the disabled colours.
@@ -1945,14 +1945,14 @@ namespace ZaldeTia
 
             Int32 rowTop = 2;
             if (HeadersVisible)
-                rowTop += 20;
+                rowTop += _headerHeight;
 
-            // Hit testing steps through fixed 20-pixel slots below the header. The slot number
+            // Hit testing steps through fixed _rowHeight slots below the header. The slot number
             // plus _startRow is the row index. A click below the last row selects nothing, and the
             // selection is cleared.
             for (Int32 i = 0; i < _rows.Count; i++)
             {
-                if (e.Location.Y > rowTop && e.Location.Y <= rowTop + 20)
+                if (e.Location.Y > rowTop && e.Location.Y <= rowTop + _rowHeight)
                 {
                     nonSelection = false;
                     i = i+_startRow;
@@ -1968,7 +1968,7 @@ namespace ZaldeTia
                     Invalidate(false);
                 }
 
-                rowTop += 20;
+                rowTop += _rowHeight;
             }
 
             if (nonSelection)
@@ -2114,11 +2114,9 @@ namespace ZaldeTia
                     if (mousePos.Y == _scrollingMouseDown.Y)
                         return;
 
-                    Point mousePos2 = e.Location;
-                    if (mousePos2.Y > _scrollingMouseDown.Y)
+                    if (mousePos.Y > _scrollingMouseDown.Y)
                     {
-                        Point mousePos3 = e.Location;
-                        Int32 down = mousePos3.Y - _scrollingMouseDown.Y;
+                        Int32 down = mousePos.Y - _scrollingMouseDown.Y;
                         if (_scrollBarBottomPositionLast.Y + down <= _scrollBarBottomMax.Y)
                         {
                             if (_scrollBarBottomPosition.Y != _scrollBarBottomPositionLast.Y + down)
@@ -2173,11 +2171,9 @@ namespace ZaldeTia
                     if (mousePos.X == _scrollingMouseDown.X)
                         return;
 
-                    Point mousePos2 = e.Location;
-                    if (mousePos2.X > _scrollingMouseDown.X)
+                    if (mousePos.X > _scrollingMouseDown.X)
                     {
-                        Point mousePos3 = e.Location;
-                        Int32 right = mousePos3.X - _scrollingMouseDown.X;
+                        Int32 right = mousePos.X - _scrollingMouseDown.X;
                         if (_scrollBarBottomPositionLast.X + right <= _scrollBarBottomMax.X)
                         {
                             if (_scrollBarBottomPosition.X != _scrollBarBottomPositionLast.X + right)
@@ -2866,24 +2862,24 @@ namespace ZaldeTia
                 }
                 else
                 {
-                    Boolean checker = false;
+                    Boolean bothNumbers = false;
                     Int32 intMe = 0;
                     Int32 intOther = 0;
                     // Both texts must parse to be compared as numbers, so "5" against "abc" is
                     // compared as strings. Both TryParse calls use the current culture, so the
                     // order of dates can depend on machine settings.
-                    checker = Int32.TryParse(_text, out intMe);
-                    if (checker)
-                        checker = Int32.TryParse(other._text, out intOther);
-                    if (checker)
+                    bothNumbers = Int32.TryParse(_text, out intMe);
+                    if (bothNumbers)
+                        bothNumbers = Int32.TryParse(other._text, out intOther);
+                    if (bothNumbers)
                         return intMe.CompareTo(intOther);
-                    bool checker2 = false;
+                    bool bothDates = false;
                     DateTime dtMe;
                     DateTime dtOther = DateTime.Now;
-                    checker2 = DateTime.TryParse(_text, out dtMe);
-                    if (checker2)
-                        checker2 = DateTime.TryParse(other._text, out dtOther);
-                    if (checker2)
+                    bothDates = DateTime.TryParse(_text, out dtMe);
+                    if (bothDates)
+                        bothDates = DateTime.TryParse(other._text, out dtOther);
+                    if (bothDates)
                         return dtMe.CompareTo(dtOther);
                 }
 
@@ -3045,8 +3041,8 @@ namespace ZaldeTia
                     {
                         try 
                         {
-												    Insert(index, cols[i]);
-											 } 
+                            Insert(index, cols[i]);
+                        } 
                         catch { }
                     }
                 }
@@ -3063,8 +3059,8 @@ namespace ZaldeTia
                     {
                         try 
                         {
-												    Insert(index, cols[i]);
-											 } 
+                            Insert(index, cols[i]);
+                        } 
                         catch { }
                     }
                 }
@@ -3907,20 +3903,20 @@ namespace ZaldeTia
 
                 // The pivot row is held by reference. Swaps may move it, but the comparisons keep
                 // using its cell value.
-                Row temp = _items[mid];
-                Row temp2 = null;
+                Row pivot = _items[mid];
+                Row swap = null;
 
                 do
                 {
-                    while (_items[i][colIndex].CompareTo(temp[colIndex]) < 0 && i < _items.Count) i++;
+                    while (_items[i][colIndex].CompareTo(pivot[colIndex]) < 0 && i < _items.Count) i++;
                     
-                    while (_items[j][colIndex].CompareTo(temp[colIndex]) > 0 && j > 0) j--;
+                    while (_items[j][colIndex].CompareTo(pivot[colIndex]) > 0 && j > 0) j--;
 
                     if (i <= j)
                     {
-                        temp2 = _items[i];
+                        swap = _items[i];
                         _items[i++] = _items[j];
-                        _items[j--] = temp2;
+                        _items[j--] = swap;
                     }
                 } while (i <= j);
 
