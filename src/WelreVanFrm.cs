@@ -566,14 +566,14 @@ namespace ZaldeTia
 			Graphics g = Graphics.FromHwnd(Handle);
 			g.SmoothingMode = SmoothingMode.AntiAlias;
 			_displayableTitle = Text;
-			SizeF SF;
+			SizeF size;
 			while (true)
 			{
 				// The text is measured with a layout width of Width - 75, so text that is too long
 				// wraps. A height above 20 means it wrapped. Each pass removes three characters
 				// and adds "..", making it one character shorter, until it fits on one line.
-				SF = g.MeasureString(_displayableTitle, Font, Width - 75);
-				if (SF.Height > 20)
+				size = g.MeasureString(_displayableTitle, Font, Width - 75);
+				if (size.Height > 20)
 					_displayableTitle = _displayableTitle.Substring(0, _displayableTitle.Length - 3) + "..";
 				else
 					break;// wont be nice for extreeeemely long windows!!!
@@ -581,7 +581,7 @@ namespace ZaldeTia
 			
 			// The tab width is the text width plus 75 pixels of room for the margins and the
 			// control box. For example, a measured width of 120.6 gives 120 + 75 = 195.
-			_titleWidth = (int)(Math.Floor(SF.Width) + 75);
+			_titleWidth = (int)(Math.Floor(size.Width) + 75);
 			g.Dispose();
 		}
 
@@ -669,14 +669,14 @@ namespace ZaldeTia
 			GraphicsPath gp = new GraphicsPath();
 			int doubleI = I * 2;
 			bool withTab = (_titleBarAsTab && WindowState == FormWindowState.Normal && !(_titleWidth > Width - 15));
-			int control_box_width = CONTROLBOXWIDTH;
+			int controlBoxWidth = CONTROLBOXWIDTH;
 			// With a tab, the caller already ends r5 at _titleWidth - 55, so no control-box width
 			// is removed here.
 			if (withTab)
-				control_box_width = 0;
+				controlBoxWidth = 0;
 			
-			gp.AddLine(r.Left + doubleI, r.Top, r.Right - doubleI - control_box_width, r.Top);
-			gp.AddArc(Rectangle.FromLTRB(r.Right - doubleI - control_box_width, r.Top, r.Right - control_box_width, r.Top + doubleI), 270, 90);
+			gp.AddLine(r.Left + doubleI, r.Top, r.Right - doubleI - controlBoxWidth, r.Top);
+			gp.AddArc(Rectangle.FromLTRB(r.Right - doubleI - controlBoxWidth, r.Top, r.Right - controlBoxWidth, r.Top + doubleI), 270, 90);
 			gp.AddArc(Rectangle.FromLTRB(r.Left, r.Top, r.Left + doubleI, r.Top + doubleI), 180, 90);
 			gp.CloseFigure();
 			return gp;
